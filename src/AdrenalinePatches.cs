@@ -32,7 +32,7 @@ namespace TelsaTo
 
             // Only rebuild the tier effects when the active tier differs from the one applied.
             bool zoneChanged =
-                (zoneEffect != null && player.GetSEMan().GetStatusEffect(zoneEffect.NameHash()) != zoneEffect)
+                (zoneEffect != null && player.GetSEMan().GetStatusEffect(zoneEffect.NameHash()) == null)
                 || (zoneEffect == null && player.GetSEMan().GetStatusEffect(player.m_adrenalineEffects[0].m_se.NameHash()) != null);
 
             if (!zoneChanged)
