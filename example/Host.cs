@@ -71,7 +71,6 @@ public static class Host
     {
         GameObject prefab = new GameObject(name);
         ItemDrop.ItemData.SharedData shared = prefab.AddComponent<ItemDrop>().m_itemData.m_shared;
-        shared.m_name = name;
         shared.m_itemType = type;
         shared.m_skillType = skill;
         shared.m_icons = new[] { new Sprite() };

@@ -19,7 +19,6 @@ public class ItemDrop : MonoBehaviour
 
         public class SharedData
         {
-            public string m_name = "";
             public ItemType m_itemType;
             public Skills.SkillType m_skillType = Skills.SkillType.None;
             public Sprite[] m_icons = new Sprite[0];

@@ -206,7 +206,7 @@ public class SEMan
         return null;
     }
 
-    public bool RemoveStatusEffect(int nameHash, bool quiet = false)
+    public bool RemoveStatusEffect(int nameHash)
     {
         StatusEffect effect = GetStatusEffect(nameHash);
         if (effect == null) return false;

@@ -29,11 +29,6 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject;
-
-        public T GetComponent<T>() where T : class
-        {
-            return gameObject != null ? gameObject.GetComponent<T>() : null;
-        }
     }
 
     public class MonoBehaviour : Component

@@ -95,9 +95,7 @@ public sealed class AdrenalineTests
     public void ASkilledWeaponGetsItsBoostOncePerTierCooldown()
     {
         Time.time += 1000f;
-        Player player = Host.MakeLocalPlayer();
-        player.m_rightItem = Host.ItemData("SwordBronze");
-        player.m_skills.GetSkill(Skills.SkillType.Swords).m_level = 60f;
+        Player player = Swordsman(60f);
         player.AddAdrenaline(80f);
         Assert.True(AdrenalineRuntime.HasStatus(player, "SE_MinorAdren_Sword"));
 
@@ -110,11 +108,17 @@ public sealed class AdrenalineTests
         Assert.True(AdrenalineRuntime.HasStatus(player, "SE_MinorAdren_Sword"));
 
         Time.time += 1000f;
-        Player novice = Host.MakeLocalPlayer();
-        novice.m_rightItem = Host.ItemData("SwordBronze");
-        novice.m_skills.GetSkill(Skills.SkillType.Swords).m_level = 20f;
+        Player novice = Swordsman(20f);
         novice.AddAdrenaline(80f);
         Assert.False(AdrenalineRuntime.HasStatus(novice, "SE_MinorAdren_Sword"));
+    }
+
+    private static Player Swordsman(float skill)
+    {
+        Player player = Host.MakeLocalPlayer();
+        player.m_rightItem = Host.ItemData("SwordBronze");
+        player.m_skills.GetSkill(Skills.SkillType.Swords).m_level = skill;
+        return player;
     }
 
     [Fact]
