@@ -25,15 +25,15 @@ namespace TelsaTo
                 }
             }
 
-            // An empty list leaves nothing to apply or remove, and the zoneChanged check below
-            // would index element 0.
+            // An empty list leaves nothing to apply or remove.
             if (player.m_adrenalineEffects.Count <= 0)
                 return;
 
-            // Only rebuild the tier effects when the active tier differs from the one applied.
+            // Only rebuild the tier effects when the active tier differs from the one applied,
+            // or when adrenaline is below every tier and any tier effect is still active.
             bool zoneChanged =
                 (zoneEffect != null && player.GetSEMan().GetStatusEffect(zoneEffect.NameHash()) == null)
-                || (zoneEffect == null && player.GetSEMan().GetStatusEffect(player.m_adrenalineEffects[0].m_se.NameHash()) != null);
+                || (zoneEffect == null && player.m_adrenalineEffects.Exists(z => z.m_se != null && player.GetSEMan().GetStatusEffect(z.m_se.NameHash()) != null));
 
             if (!zoneChanged)
                 return;

@@ -93,8 +93,8 @@ namespace TelsaTo
 
         private static void EnsureAll(ObjectDB odb)
         {
-            // Damage is a multiplier where 1.10 means +10%; the other values are offsets added to
-            // the stat, e.g. -0.20 lowers attack stamina use by a fifth.
+            // Damage and stamina regen are multipliers where 1.10 means +10%; the other values are
+            // offsets added to the stat, e.g. -0.20 lowers attack stamina use by a fifth.
             EnsureSE(odb, "SE_MinorAdren_Sword", WeaponIcon(odb, "SwordBronze"),
                 10f, "Adrenaline surge (1H Sword): +10% damage, -20% attack stamina",
                 damage: 1.10f, attackStamina: -0.20f);
@@ -129,7 +129,7 @@ namespace TelsaTo
 
             EnsureSE(odb, "SE_MinorAdren_Staff", WeaponIcon(odb, "StaffFireball"),
                 10f, "Adrenaline surge (Staff): +15% damage, +15% stamina regen",
-                damage: 1.15f, staminaRegen: 0.15f);
+                damage: 1.15f, staminaRegen: 1.15f);
         }
 
         private static void EnsureSE(
@@ -144,7 +144,7 @@ namespace TelsaTo
             float speed = 0f,
             float stagger = 0f,
             float parryBonus = 0f,
-            float staminaRegen = 0f)
+            float staminaRegen = 1f)
         {
             if (HasSE(odb, name)) return;
             // An effect without an icon is not registered at all, so HasAll stays false and a
@@ -173,7 +173,7 @@ namespace TelsaTo
             if (speed != 0f) se.m_speedModifier = speed;
             if (stagger != 0f) se.m_staggerModifier = stagger;
             if (parryBonus != 0f) se.m_timedBlockBonus = parryBonus;
-            if (staminaRegen != 0f) se.m_staminaRegenMultiplier = staminaRegen;
+            if (staminaRegen != 1f) se.m_staminaRegenMultiplier = staminaRegen;
 
             odb.m_StatusEffects.Add(se);
             Debug.Log("TelsaTo: Registered " + name + " using weapon icon");

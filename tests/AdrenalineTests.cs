@@ -60,6 +60,12 @@ public sealed class AdrenalineTests
         player.AddAdrenaline(-30f);
         Assert.Empty(ActiveTiers(player));
         Assert.Equal(flashes + 3, Hud.instance.m_adrenalineBarFlashes);
+
+        // One loss that skips past the lowest tier still clears the higher one.
+        player.AddAdrenaline(40f);
+        Assert.Equal(new[] { "Tier50" }, ActiveTiers(player));
+        player.AddAdrenaline(-40f);
+        Assert.Empty(ActiveTiers(player));
     }
 
     private static string[] ActiveTiers(Player player)
@@ -95,7 +101,7 @@ public sealed class AdrenalineTests
     public void ASkilledWeaponGetsItsBoostOncePerTierCooldown()
     {
         Time.time += 1000f;
-        Player player = Swordsman(60f);
+        Player player = Wielder("SwordBronze", Skills.SkillType.Swords, 60f);
         player.AddAdrenaline(80f);
         Assert.True(AdrenalineRuntime.HasStatus(player, "SE_MinorAdren_Sword"));
 
@@ -108,16 +114,22 @@ public sealed class AdrenalineTests
         Assert.True(AdrenalineRuntime.HasStatus(player, "SE_MinorAdren_Sword"));
 
         Time.time += 1000f;
-        Player novice = Swordsman(20f);
+        Player novice = Wielder("SwordBronze", Skills.SkillType.Swords, 20f);
         novice.AddAdrenaline(80f);
         Assert.False(AdrenalineRuntime.HasStatus(novice, "SE_MinorAdren_Sword"));
+
+        // The staff's boost raises stamina regen by 15%.
+        Player mage = Wielder("StaffFireball", Skills.SkillType.ElementalMagic, 60f);
+        mage.AddAdrenaline(80f);
+        SE_Stats staff = (SE_Stats)mage.GetSEMan().GetStatusEffect(BrivovelHashCompat.StableHash("SE_MinorAdren_Staff"));
+        Assert.Equal(1.15f, staff.m_staminaRegenMultiplier);
     }
 
-    private static Player Swordsman(float skill)
+    private static Player Wielder(string weapon, Skills.SkillType skill, float level)
     {
         Player player = Host.MakeLocalPlayer();
-        player.m_rightItem = Host.ItemData("SwordBronze");
-        player.m_skills.GetSkill(Skills.SkillType.Swords).m_level = skill;
+        player.m_rightItem = Host.ItemData(weapon);
+        player.m_skills.GetSkill(skill).m_level = level;
         return player;
     }
 
