@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using BepInEx;
 using UnityEngine;
 using TelsaTo;
 
@@ -17,6 +18,20 @@ public static class Host
         while (!Directory.Exists(Path.Combine(dir, "config", "TelsaTo-translation")))
             dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
         return Path.Combine(dir, "config");
+    }
+
+    /// <summary>
+    /// The game's start as the example and the tests run it: the repo's config, the plug-in
+    /// loaded, English, a loaded and awake ObjectDB, and a hud.
+    /// </summary>
+    public static Launch Start()
+    {
+        Paths.ConfigPath = RepoConfigPath();
+        Launch plugin = LoadPlugin();
+        Localization.instance.SetupLanguage("English");
+        BuildObjectDB().Awake();
+        Hud.instance = new GameObject("Hud").AddComponent<Hud>();
+        return plugin;
     }
 
     /// <summary>

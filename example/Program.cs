@@ -2,7 +2,6 @@
 // the game calls that the plug-in's patches hook, printing what the player sees.
 using System;
 using System.Linq;
-using BepInEx;
 using UnityEngine;
 using TelsaTo;
 
@@ -10,12 +9,7 @@ public static class Program
 {
     public static void Main()
     {
-        Paths.ConfigPath = Host.RepoConfigPath();
-        Launch plugin = Host.LoadPlugin();
-        ObjectDB odb = Host.BuildObjectDB();
-        Localization.instance.SetupLanguage("English");
-        odb.Awake();
-        Hud.instance = new GameObject("Hud").AddComponent<Hud>();
+        Launch plugin = Host.Start();
 
         Player player = Host.MakeLocalPlayer();
         player.m_rightItem = Host.ItemData("SwordBronze");

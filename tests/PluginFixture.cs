@@ -2,12 +2,11 @@ using System;
 using System.IO;
 using BepInEx;
 using TelsaTo;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// Harmony patches are process-wide, so the plug-in starts once for the whole run, as the example
-/// starts it: repo config, English, a loaded and awake ObjectDB, a hud.
+/// starts it.
 /// </summary>
 public sealed class PluginFixture
 {
@@ -15,11 +14,7 @@ public sealed class PluginFixture
 
     public PluginFixture()
     {
-        Paths.ConfigPath = Host.RepoConfigPath();
-        Plugin = Host.LoadPlugin();
-        Localization.instance.SetupLanguage("English");
-        Host.BuildObjectDB().Awake();
-        Hud.instance = new GameObject("Hud").AddComponent<Hud>();
+        Plugin = Host.Start();
     }
 
     /// <summary>
