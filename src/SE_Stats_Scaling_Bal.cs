@@ -84,7 +84,7 @@ namespace TelsaTo
             return Mathf.Round(value * 100f) / 100f;
         }
 
-        private static string F(float value)
+        private static string FormatNumber(float value)
         {
             return Round2(value).ToString("0.##");
         }
@@ -93,7 +93,7 @@ namespace TelsaTo
         /// Adds "+" only to values above zero after rounding, so 0.004 prints as "0". The "0.##"
         /// format follows the current culture's decimal separator.
         /// </summary>
-        private static string SignedF(float value)
+        private static string SignedNumber(float value)
         {
             value = Round2(value);
 
@@ -105,14 +105,14 @@ namespace TelsaTo
 
         private static string SignedPercent(float value)
         {
-            return SignedF(value) + "%";
+            return SignedNumber(value) + "%";
         }
 
         /// <summary>
         /// Only strings starting with "$" are treated as localization keys. Plain text, or any text
         /// when Localization is not ready, is returned unchanged. Null becomes an empty string.
         /// </summary>
-        private static string L(string keyOrText)
+        private static string Localize(string keyOrText)
         {
             if (string.IsNullOrEmpty(keyOrText))
                 return "";
@@ -134,48 +134,48 @@ namespace TelsaTo
         {
             switch (label)
             {
-                case "Health regen": return L("$tag_battleflow_stat_health_regen");
-                case "Stamina regen": return L("$tag_battleflow_stat_stamina_regen");
-                case "Eitr regen": return L("$tag_battleflow_stat_eitr_regen");
-                case "Armor": return L("$tag_battleflow_stat_armor");
-                case "Movement speed": return L("$tag_battleflow_stat_movement_speed");
-                case "Swim speed": return L("$tag_battleflow_stat_swim_speed");
-                case "Run stamina drain": return L("$tag_battleflow_stat_run_stamina_drain");
-                case "Jump stamina use": return L("$tag_battleflow_stat_jump_stamina_use");
-                case "Attack stamina use": return L("$tag_battleflow_stat_attack_stamina_use");
-                case "Block stamina use": return L("$tag_battleflow_stat_block_stamina_use");
-                case "Dodge stamina use": return L("$tag_battleflow_stat_dodge_stamina_use");
-                case "Swim stamina use": return L("$tag_battleflow_stat_swim_stamina_use");
-                case "Home item stamina use": return L("$tag_battleflow_stat_home_item_stamina_use");
-                case "Sneak stamina use": return L("$tag_battleflow_stat_sneak_stamina_use");
-                case "Timed block bonus": return L("$tag_battleflow_stat_timed_block_bonus");
-                case "Adrenaline gain": return L("$tag_battleflow_stat_adrenaline_gain");
-                case "Stagger": return L("$tag_battleflow_stat_stagger");
-                case "Carry weight": return L("$tag_battleflow_stat_carry_weight");
-                case "Fall damage": return L("$tag_battleflow_stat_fall_damage");
-                case "Noise": return L("$tag_battleflow_stat_noise");
-                case "Stealth": return L("$tag_battleflow_stat_stealth");
-                case "Blunt damage": return L("$tag_battleflow_stat_blunt_damage");
-                case "Slash damage": return L("$tag_battleflow_stat_slash_damage");
-                case "Pierce damage": return L("$tag_battleflow_stat_pierce_damage");
-                case "Chop damage": return L("$tag_battleflow_stat_chop_damage");
-                case "Pickaxe damage": return L("$tag_battleflow_stat_pickaxe_damage");
-                case "Fire damage": return L("$tag_battleflow_stat_fire_damage");
-                case "Frost damage": return L("$tag_battleflow_stat_frost_damage");
-                case "Lightning damage": return L("$tag_battleflow_stat_lightning_damage");
-                case "Poison damage": return L("$tag_battleflow_stat_poison_damage");
-                case "Spirit damage": return L("$tag_battleflow_stat_spirit_damage");
+                case "Health regen": return Localize("$tag_battleflow_stat_health_regen");
+                case "Stamina regen": return Localize("$tag_battleflow_stat_stamina_regen");
+                case "Eitr regen": return Localize("$tag_battleflow_stat_eitr_regen");
+                case "Armor": return Localize("$tag_battleflow_stat_armor");
+                case "Movement speed": return Localize("$tag_battleflow_stat_movement_speed");
+                case "Swim speed": return Localize("$tag_battleflow_stat_swim_speed");
+                case "Run stamina drain": return Localize("$tag_battleflow_stat_run_stamina_drain");
+                case "Jump stamina use": return Localize("$tag_battleflow_stat_jump_stamina_use");
+                case "Attack stamina use": return Localize("$tag_battleflow_stat_attack_stamina_use");
+                case "Block stamina use": return Localize("$tag_battleflow_stat_block_stamina_use");
+                case "Dodge stamina use": return Localize("$tag_battleflow_stat_dodge_stamina_use");
+                case "Swim stamina use": return Localize("$tag_battleflow_stat_swim_stamina_use");
+                case "Home item stamina use": return Localize("$tag_battleflow_stat_home_item_stamina_use");
+                case "Sneak stamina use": return Localize("$tag_battleflow_stat_sneak_stamina_use");
+                case "Timed block bonus": return Localize("$tag_battleflow_stat_timed_block_bonus");
+                case "Adrenaline gain": return Localize("$tag_battleflow_stat_adrenaline_gain");
+                case "Stagger": return Localize("$tag_battleflow_stat_stagger");
+                case "Carry weight": return Localize("$tag_battleflow_stat_carry_weight");
+                case "Fall damage": return Localize("$tag_battleflow_stat_fall_damage");
+                case "Noise": return Localize("$tag_battleflow_stat_noise");
+                case "Stealth": return Localize("$tag_battleflow_stat_stealth");
+                case "Blunt damage": return Localize("$tag_battleflow_stat_blunt_damage");
+                case "Slash damage": return Localize("$tag_battleflow_stat_slash_damage");
+                case "Pierce damage": return Localize("$tag_battleflow_stat_pierce_damage");
+                case "Chop damage": return Localize("$tag_battleflow_stat_chop_damage");
+                case "Pickaxe damage": return Localize("$tag_battleflow_stat_pickaxe_damage");
+                case "Fire damage": return Localize("$tag_battleflow_stat_fire_damage");
+                case "Frost damage": return Localize("$tag_battleflow_stat_frost_damage");
+                case "Lightning damage": return Localize("$tag_battleflow_stat_lightning_damage");
+                case "Poison damage": return Localize("$tag_battleflow_stat_poison_damage");
+                case "Spirit damage": return Localize("$tag_battleflow_stat_spirit_damage");
                 default:
                     // "Skill gain " must be tested before "Skill ", because the shorter prefix
                     // also matches it. The skill name after the prefix is appended unlocalized.
                     if (label.StartsWith("Skill gain "))
-                        return L("$tag_battleflow_stat_skill_gain") + " " + label.Substring("Skill gain ".Length);
+                        return Localize("$tag_battleflow_stat_skill_gain") + " " + label.Substring("Skill gain ".Length);
 
                     if (label.StartsWith("Skill "))
-                        return L("$tag_battleflow_stat_skill") + " " + label.Substring("Skill ".Length);
+                        return Localize("$tag_battleflow_stat_skill") + " " + label.Substring("Skill ".Length);
 
                     if (label.StartsWith("Damage "))
-                        return L("$tag_battleflow_stat_damage") + " " + label.Substring("Damage ".Length);
+                        return Localize("$tag_battleflow_stat_damage") + " " + label.Substring("Damage ".Length);
 
                     return label;
             }
@@ -547,14 +547,14 @@ namespace TelsaTo
 
             if (!string.IsNullOrEmpty(m_tooltip))
             {
-                sb.Append(L(m_tooltip));
+                sb.Append(Localize(m_tooltip));
                 sb.Append("\n\n");
             }
 
             sb.Append("<color=orange>");
-            sb.Append(L("$tag_battleflow_scaling_header"));
+            sb.Append(Localize("$tag_battleflow_scaling_header"));
             sb.Append("</color>\n");
-            sb.Append(L("$tag_battleflow_scaling_description"));
+            sb.Append(Localize("$tag_battleflow_scaling_description"));
             sb.Append("\n");
 
             if (m_balShowCurrentBonus)
@@ -564,16 +564,16 @@ namespace TelsaTo
                 // Power percent is the scale times 100. At scale 0.5 it shows 50%.
                 float currentPowerPercent = GetScale() * 100f;
 
-                sb.Append(L("$tag_battleflow_current_adrenaline"));
+                sb.Append(Localize("$tag_battleflow_current_adrenaline"));
                 sb.Append(": <color=orange>");
-                sb.Append(F(currentAdrenaline));
+                sb.Append(FormatNumber(currentAdrenaline));
                 sb.Append("/");
-                sb.Append(F(maxAdrenaline));
+                sb.Append(FormatNumber(maxAdrenaline));
                 sb.Append("</color>\n");
 
-                sb.Append(L("$tag_battleflow_current_power"));
+                sb.Append(Localize("$tag_battleflow_current_power"));
                 sb.Append(": <color=orange>");
-                sb.Append(F(currentPowerPercent));
+                sb.Append(FormatNumber(currentPowerPercent));
                 sb.Append("%</color>\n");
             }
 
@@ -678,9 +678,9 @@ namespace TelsaTo
 
             sb.Append(LocalizedLabel(label));
             sb.Append(": <color=orange>");
-            sb.Append(SignedF(current));
+            sb.Append(SignedNumber(current));
             sb.Append(" / ");
-            sb.Append(SignedF(max));
+            sb.Append(SignedNumber(max));
             sb.Append("</color>\n");
         }
 
