@@ -102,7 +102,7 @@ namespace TelsaTo
                 ? player.m_currentAttack.m_weapon
                 : player.GetCurrentWeapon();
 
-            if (!TryGetShared(currentWeapon, out ItemDrop.ItemData.SharedData shared))
+            if (!TryGetShared(currentWeapon, out _))
                 return;
 
             float adrenaline = SanitizeFloat(player.GetAdrenaline(), 0f);

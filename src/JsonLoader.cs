@@ -23,15 +23,13 @@ namespace TelsaTo
 
         public void justDefaultPath()
         {
-            string configPath = Paths.ConfigPath;
-            string translationFolderPath = Path.Combine(configPath, "TelsaTo-translation/");
+            string translationFolderPath = Path.Combine(Paths.ConfigPath, "TelsaTo-translation/");
             this.defaultPath = translationFolderPath;
         }
 
         public void createDefaultPath()
         {
-            string configPath = Paths.ConfigPath;
-            string translationFolderPath = Path.Combine(configPath, "TelsaTo-translation/");
+            string translationFolderPath = Path.Combine(Paths.ConfigPath, "TelsaTo-translation/");
             if (!Directory.Exists(translationFolderPath))
             {
                 CreateFolder(translationFolderPath);
@@ -45,8 +43,7 @@ namespace TelsaTo
         /// </summary>
         private string[] jsonFilePath(string folderName, string extension)
         {
-            string configPath = Paths.ConfigPath;
-            string translationFolderPath = Path.Combine(configPath, "TelsaTo-translation/");
+            string translationFolderPath = Path.Combine(Paths.ConfigPath, "TelsaTo-translation/");
             if (!Directory.Exists(translationFolderPath))
             {
                 CreateFolder(translationFolderPath);

@@ -38,9 +38,7 @@ namespace TelsaTo
             if (p == null)
                 return 0f;
 
-            float value = p.GetAdrenaline();
-
-            return value;
+            return p.GetAdrenaline();
         }
 
         /// <summary>

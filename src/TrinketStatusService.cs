@@ -129,12 +129,12 @@ namespace TelsaTo
             StatusEffect current = itemDrop.m_itemData.m_shared.m_equipStatusEffect;
             // The item's current equip or adrenaline status is used before the name search. After
             // a status has been assigned, the current equip status is this service's own one.
-            if (current is SE_Stats)
-                return current as SE_Stats;
+            if (current is SE_Stats currentStats)
+                return currentStats;
 
             StatusEffect adrenaline = itemDrop.m_itemData.m_shared.m_fullAdrenalineSE;
-            if (adrenaline is SE_Stats)
-                return adrenaline as SE_Stats;
+            if (adrenaline is SE_Stats adrenalineStats)
+                return adrenalineStats;
 
             // Fallback: search ObjectDB by asset name.
             if (ObjectDB.instance.m_StatusEffects == null)
