@@ -35,11 +35,11 @@ namespace TelsaTo
             TrinketEffectSlot.EquipStatusEffect;
 
         // -------------------------------------------------
-        // Adrenalin Activity
+        // Adrenaline Activity
         // -------------------------------------------------
 
         /*
-            MinAdrenalin:
+            MinAdrenaline:
 
             Until this attribute is reached,
 
@@ -47,7 +47,7 @@ namespace TelsaTo
 
             Example:
 
-            MinAdrenalin = 50
+            MinAdrenaline = 50
 
             Below 50:
                 no power
@@ -59,7 +59,7 @@ namespace TelsaTo
         public float MinAdrenaline = 0f;
 
         /*
-            MaxAdrenalin:
+            MaxAdrenaline:
 
             Scales up until this attribute is reached.
 
@@ -71,7 +71,7 @@ namespace TelsaTo
         public float MaxAdrenaline = 100f;
 
         // -------------------------------------------------
-        // Legacy Item Phase 0-3 fields
+        // Clearing item and copied fields
         // -------------------------------------------------
 
         public bool ClearItemAdrenalineFields = true;

@@ -125,7 +125,6 @@ namespace TelsaTo
 
         private static SE_Stats FindSourceStatus(TrinketStatusDefinition def, ItemDrop itemDrop)
         {
-            // Prefer the item's currently assigned status first.
             StatusEffect current = itemDrop.m_itemData.m_shared.m_equipStatusEffect;
             // The item's current equip or adrenaline status is used before the name search. After
             // a status has been assigned, the current equip status is this service's own one.
